@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Objects.Water {
+    public class WaterTrigger : MonoBehaviour
+    {
+    }
+}

@@ -53,9 +53,9 @@ namespace Assets.Scripts.UI.CameraUtils
             // position and pivot are within 0.05.
             if (Vector3.Distance(_targetCamera.localPosition, _initialPosition) < 0.05)
             {
-                // Euler angles can wrap, for example 359.99 against 0, so an equal rotation may
-                // never pass this check and the return would not end.
-                if (Vector3.Distance(_rotationTarget.rotation.eulerAngles, _initialTargetRotation.eulerAngles) < 0.05)
+                // The angle between the rotations is compared, as Euler angles can wrap (359.99
+                // against 0).
+                if (Quaternion.Angle(_rotationTarget.rotation, _initialTargetRotation) < 0.05)
                 {
                     _rotationTarget.rotation = _initialTargetRotation;
                     _targetCamera.localPosition = _initialPosition;

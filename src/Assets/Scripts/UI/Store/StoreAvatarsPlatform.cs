@@ -25,7 +25,7 @@ namespace Assets.Scripts.UI.Store
 
         public void Initialize(System.Collections.Generic.List<AvatarsPair> objects)
         {
-            movingPaltform.Initilize(objects);
+            movingPaltform.Initilize(objects, 0);
         }
 
         private void Update()

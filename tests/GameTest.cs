@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Each test loads the example's scene anew, with empty saves and a seeded Random, as one run of
+    /// the game; objects kept by DontDestroyOnLoad live on from test to test, as they would.
+    /// </summary>
+    public abstract class GameTest
+    {
+        protected readonly StringWriter Output = new StringWriter();
+        protected readonly Host Host;
+
+        static GameTest()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
+                Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
+        }
+
+        protected GameTest(int seed = 1)
+        {
+            PlayerPrefs.DeleteAll();
+            UnityEngine.Random.InitState(seed);
+            Host = new Host(Output);
+            Host.Start();
+        }
+
+        /// <summary>Types the commands into the example and returns the screen it shows after them.</summary>
+        protected string Type(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Host.Run(command);
+            }
+            return Host.Show();
+        }
+
+        protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+
+        protected static T Field<T>(object target, string name)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
+                                                | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+    }
+}

@@ -139,6 +139,8 @@ namespace Example
                 screen.Append("  ").Append(text.name).Append(": ").Append(text.text).Append('\n');
             }
             screen.Append("buttons: ").Append(string.Join(" ", Object.FindObjectsOfType<Button>().Select(b => b.name))).Append('\n');
+            var avatars = Object.FindObjectsOfType<PlayerAvatar>().Select(a => a.name + (a.transform.parent == null ? "" : " on " + a.transform.parent.name));
+            screen.Append("avatars: ").Append(string.Join(", ", avatars)).Append('\n');
             foreach (var label in GUI.labels)
             {
                 screen.Append("gui: ").Append(label).Append('\n');

@@ -28,6 +28,8 @@ namespace Tests
         protected GameTest(int seed = 1)
         {
             PlayerPrefs.DeleteAll();
+            Input.touches = new Touch[0];
+            Input.SetMouseButton(false);
             UnityEngine.Random.InitState(seed);
             Host = new Host(Output);
             Host.Start();
@@ -45,7 +47,11 @@ namespace Tests
 
         protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
-        protected static T Field<T>(object target, string name)
+        protected static T Field<T>(object target, string name) => (T)FieldInfo(target, name).GetValue(target);
+
+        protected static void SetField(object target, string name, object value) => FieldInfo(target, name).SetValue(target, value);
+
+        private static System.Reflection.FieldInfo FieldInfo(object target, string name)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {
@@ -53,7 +59,7 @@ namespace Tests
                                                 | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
                 if (field != null)
                 {
-                    return (T)field.GetValue(target);
+                    return field;
                 }
             }
             throw new MissingFieldException(target.GetType().Name, name);

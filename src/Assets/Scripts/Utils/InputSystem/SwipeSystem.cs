@@ -10,7 +10,14 @@ namespace Assets.Scripts.Utils.InputSystem
     /// </summary>
     public sealed class SwipeSystem : IInputSystem
     {
-        private readonly Dictionary<SwipeDirection, Vector2> m_directionByType;
+        private readonly Dictionary<SwipeDirection, Vector2> m_directionByType = new Dictionary<SwipeDirection, Vector2>
+        {
+            { SwipeDirection.Up, Vector2.up },
+            { SwipeDirection.Down, Vector2.down },
+            { SwipeDirection.Left, Vector2.left },
+            { SwipeDirection.Right, Vector2.right },
+            { SwipeDirection.None, Vector2.zero }
+        };
 
         private float m_minSwipeLength;
 

@@ -45,6 +45,11 @@ namespace Tests
             return Host.Show();
         }
 
+        /// <summary>Plays a run that ends at once: the second part's weak jump hits the first.</summary>
+        protected string EndRun(bool scoreOne = false)
+            => Type(scoreOne ? new[] { "click Play", "wait 1.5", "hold 0.6", "wait 1.5", "hold 0.1", "wait 1.5" }
+                : new[] { "click Play", "wait 1.5", "hold 0.1", "wait 1.5" });
+
         protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
         protected static T Field<T>(object target, string name) => (T)FieldInfo(target, name).GetValue(target);

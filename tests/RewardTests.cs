@@ -19,11 +19,6 @@ namespace Tests
     /// </summary>
     public class RewardTests : GameTest
     {
-        /// <summary>Plays a run that ends at once: the second part's weak jump hits the first.</summary>
-        private string EndRun(bool scoreOne = false)
-            => Type(scoreOne ? new[] { "click Play", "wait 1.5", "hold 0.6", "wait 1.5", "hold 0.1", "wait 1.5" }
-                : new[] { "click Play", "wait 1.5", "hold 0.1", "wait 1.5" });
-
         private static string Buttons(string screen) => screen.Split('\n').First(l => l.StartsWith("buttons:")) + " ";
 
         private static int Coins => SaveHandler.Instance.GetInt("Coins");

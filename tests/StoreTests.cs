@@ -33,12 +33,12 @@ namespace Tests
             Assert.Contains("buttons: SelectAndPlay Back", screen);
 
             screen = Type("drag 0.3");
-            Assert.Contains("PairName: Robots\n  Price: 100\n  PairIndex: 2", screen);
+            Assert.Contains("PairName: Robots\n  Price: 25\n  PairIndex: 2", screen);
             Assert.Equal(0.25f, Find<ScrollRect>().horizontalNormalizedPosition);
 
             screen = Type("click BuyPair");
-            Assert.Equal(200, Coins);
-            Assert.Contains("Coins: 200", screen);
+            Assert.Equal(275, Coins);
+            Assert.Contains("Coins: 275", screen);
             Assert.True(JSONManager.LoadObjectsData<AvatarsPairData>("Avatars")[1].isAlreadyBought);
 
             screen = Type("click SelectAndPlay");
@@ -68,14 +68,14 @@ namespace Tests
         [Fact]
         public void BuyingWithTooFewCoinsChangesNothing()
         {
-            SaveHandler.Instance.SetInt("Coins", 99);
+            SaveHandler.Instance.SetInt("Coins", 24);
             Host.Start();
 
             var screen = Type("click Store", "drag 0.25", "click BuyPair");
 
-            Assert.Equal(99, Coins);
+            Assert.Equal(24, Coins);
             Assert.False(JSONManager.LoadObjectsData<AvatarsPairData>("Avatars")[1].isAlreadyBought);
-            Assert.Contains("Price: 100", screen);
+            Assert.Contains("Price: 25", screen);
         }
 
         [Theory]

@@ -147,7 +147,7 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        /// <summary>Writes a blank grey PNG of the screen's size to persistentDataPath.</summary>
+        /// <summary>Writes a blank (black) PNG of the screen's size to persistentDataPath.</summary>
         public static void CaptureScreenshot(string filename)
         {
             var header = new byte[13];

@@ -86,8 +86,6 @@ namespace UnityEngine
         public Collider collider { get; }
 
         public GameObject gameObject => collider.gameObject;
-
-        public Transform transform => collider.transform;
     }
 
     [Flags]
@@ -144,13 +142,9 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => m_Bools[name] = value;
 
-        public bool GetBool(string name) => m_Bools.TryGetValue(name, out var value) && value;
-
         public void SetTrigger(string name) => m_Triggers.Add(name);
 
         public void ResetTrigger(string name) => m_Triggers.Remove(name);
-
-        public bool IsTriggerSet(string name) => m_Triggers.Contains(name);
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
             => m_State = new AnimatorStateInfo { nameHash = stateNameHash, normalizedTime = normalizedTime };

@@ -18,8 +18,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => m_Listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
-
         public void Invoke() => m_Listeners.ToList().ForEach(call => call());
     }
 
@@ -47,7 +45,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public Vector2 position { get; set; }
     }
 }
 

@@ -21,8 +21,6 @@ namespace UnityEngine
             set { if (this is Component c && c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() => m_InstanceID;
-
         private static bool IsNull(Object o) => o is null || o.m_Destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -75,10 +73,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_InScene = true;
         internal bool m_KeepOnLoad;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)))
         {

@@ -32,8 +32,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-
         public Vector2 position { get; set; }
 
         public Vector2 deltaPosition { get; set; }
@@ -48,8 +46,6 @@ namespace UnityEngine
         private static bool s_MouseBefore;
 
         public static Touch[] touches { get; set; } = new Touch[0];
-
-        public static int touchCount => touches.Length;
 
         public static Vector3 mousePosition { get; set; }
 
@@ -71,8 +67,6 @@ namespace UnityEngine
         public static TextWriter output = Console.Out;
 
         public static void Log(object message) => output.WriteLine("log: " + message);
-
-        public static void LogError(object message) => output.WriteLine("error: " + message);
 
         public static void LogException(Exception exception) => output.WriteLine("exception: " + exception);
     }
@@ -234,8 +228,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Values.Strings.TryGetValue(key, out var value) ? value : defaultValue;
 
         public static void SetString(string key, string value) => Values.Strings[key] = value;
-
-        public static bool HasKey(string key) => Values.Ints.ContainsKey(key) || Values.Strings.ContainsKey(key);
 
         public static void DeleteAll()
         {

@@ -21,10 +21,6 @@ namespace UnityEngine
 
         public Transform root => m_Parent == null ? this : m_Parent.root;
 
-        public int childCount => m_Children.Count;
-
-        public Transform GetChild(int index) => m_Children[index];
-
         public Vector3 localPosition
         {
             get => m_LocalPosition;

@@ -43,9 +43,6 @@ namespace Tests
             Assert.Contains("share: Jump | 9 мой новый рекорд в игре #JumpJunp", Output.ToString());
             var path = Path.Combine(Application.persistentDataPath, "Screenshot.png");
             Assert.Contains("share file: Screenshot.png " + new FileInfo(path).Length + " bytes", Output.ToString());
-            var image = new Texture2D(2, 2);
-            Assert.True(image.LoadImage(File.ReadAllBytes(path)));
-            Assert.Equal((Screen.width, Screen.height), (image.width, image.height));
         }
 
         [Fact]

@@ -29,8 +29,9 @@ namespace Tests
             Type("click Help");
             Assert.Equal(0.75f, Source("button").volume);
 
+            var before = Playing;
             Type("click RateUs", "click Star1");
-            var container = Assert.Single(Playing);
+            var container = Assert.Single(Playing.Except(before));
             Assert.Equal("star", container.GetComponent<AudioSource>().clip.name);
             Assert.True(container.GetComponent<AudioSource>().isPlaying);
 

@@ -22,10 +22,9 @@ namespace UnityEngine
         public static void SetSceneBuilder(Func<IEnumerable<GameObject>> builder) => s_SceneBuilder = builder;
 
         /// <summary>Takes a GameObject out of the scene, as a prefab asset is: it is never woken, found or touched.</summary>
-        public static T MakeAsset<T>(T prefab) where T : Object
+        public static GameObject MakeAsset(GameObject prefab)
         {
-            var go = prefab as GameObject ?? ((Component)(object)prefab).gameObject;
-            go.transform.Subtree(true).ToList().ForEach(t => t.gameObject.m_InScene = false);
+            prefab.transform.Subtree(true).ToList().ForEach(t => t.gameObject.m_InScene = false);
             return prefab;
         }
 
@@ -230,6 +229,8 @@ namespace UnityEngine
             {
                 LoadScene();
             }
+            // Objects made during Start are started in the same frame; one that an earlier Start
+            // deactivated is not.
             for (var fresh = Behaviours().Where(NeedsStart).ToList(); fresh.Count > 0; fresh = Behaviours().Where(NeedsStart).ToList())
             {
                 foreach (var mb in fresh.Where(NeedsStart))

@@ -43,6 +43,7 @@ public class AdMob : Singleton<AdMob>, IRewardedVideoAdListener
 
     public void ShowRewarded()
     {
+        _adDelegate = null;
         if (Appodeal.isLoaded(Appodeal.REWARDED_VIDEO))
         {
             Appodeal.show(Appodeal.REWARDED_VIDEO);
@@ -66,8 +67,7 @@ public class AdMob : Singleton<AdMob>, IRewardedVideoAdListener
     public void onRewardedVideoFinished(double amount, string name)
     {
         Debug.Log("ShowRewarded");
-        // The delegate is null only before the first ShowRewardedWithDelegate call and is never
-        // cleared, so each later finish invokes the last one passed.
+        // A plain ShowRewarded clears the delegate, so only a video shown with one grants it.
         if (_adDelegate != null)
         {
             _adDelegate.Invoke(true);

@@ -100,7 +100,7 @@ public class AudioManager : MonoBehaviour
 
     public AudioSource PlaySound(SoundInfo info)
 	{
-		return PlaySound(info.Clip, info.SoundType == SoundType.Effect, info.Volume, info.IsLooped);
+		return PlaySound(info.Clip, info.SoundType == SoundType.Music, info.Volume, info.IsLooped);
 	}
 
     public AudioSource PlayMusic(AudioClip music)

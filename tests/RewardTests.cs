@@ -82,6 +82,11 @@ namespace Tests
             Assert.InRange(Coins, 8, 15);
             Assert.Contains("CoinsEarned: +" + Coins, screen);
             Assert.DoesNotContain("WatchAd", Buttons(screen));
+
+            int coins = Coins;
+            Singleton<AdMob>.Instance.ShowRewarded();
+            Singleton<AdMob>.Instance.onRewardedVideoFinished(1, "plain");
+            Assert.Equal(coins, Coins);
         }
 
         [Fact]

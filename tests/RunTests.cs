@@ -56,13 +56,14 @@ namespace Tests
         [Fact]
         public void PlayBringsTheGameInAndTheCharacterJumpsInTurnsScoringEachLanding()
         {
-            Assert.DoesNotContain("Score:", Type("click Play"));
-            var screen = Type("wait 1.5");
+            Assert.DoesNotContain("Score:", Type("wait 10", "click Play"));
+            var screen = Type("wait 3");
             Assert.Contains("Score: 0", screen);
             Assert.Contains("Hint: Hold to jump", screen);
 
             Type("hold 0.6");
             Assert.Contains("released at indicator 0.60", Output.ToString());
+            Assert.Equal("Sound", Source("voice").outputAudioMixerGroup.name);
             Assert.Same(Part(1), Players.CurrPlayerPart);
             screen = Type("wait 1.5");
             Assert.Contains("Score: 1", screen);
@@ -134,6 +135,7 @@ namespace Tests
             Assert.Contains("RowName: YouMax", screen);
             Assert.Contains("buttons: FreeBox PlayAgain", screen);
             Assert.Equal(5, SaveHandler.Instance.GetInt("MaxScore"));
+            Assert.Equal(1, ((PlayerAvatar)Part(1).Avatar).Animator.speed);
 
             SaveHandler.Instance.SetInt("MaxScore", 0);
             screen = Type("click PlayAgain", "click Play", "wait 1.5", "hold 0.6", "wait 1.5", "hold 0.1", "wait 1.5");

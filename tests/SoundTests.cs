@@ -96,6 +96,13 @@ namespace Tests
         [Fact]
         public void SoundSystemSetsTheVolumeOfStopsAndContinuesWhatPlaysAndTakesBackOnlyWhatFinished()
         {
+            SaveHandler.Instance.SetInt("soundTypeState1", 0);
+            var loaded = new GameObject("Sounds").AddComponent<SoundSystem>();
+            var states = Field<List<bool>>(loaded, "m_soundStates");
+            Assert.Equal(new[] { true, false }, states);
+            loaded.ChangeSoundVolume(SoundType.Effect, 0.3f);
+            Assert.Equal(new[] { true, true }, states);
+
             var system = SoundSystem.Instance;
             Type("click RateUs");
             var source = system.CreateSoundContainer(StarSound).GetComponent<AudioSource>();

@@ -34,6 +34,7 @@ namespace Tests
 
             screen = Type("drag 0.3");
             Assert.Contains("PairName: Robots\n  Price: 25\n  PairIndex: 2", screen);
+            Assert.Contains("buttons: BuyPair Back", screen);
             Assert.Equal(0.25f, Find<ScrollRect>().horizontalNormalizedPosition);
 
             screen = Type("click BuyPair");

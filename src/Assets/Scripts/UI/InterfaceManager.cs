@@ -209,6 +209,7 @@ namespace Assets.Scripts.UI
             // The size given here is replaced by the PNG's own size when LoadImage runs.
             Texture2D texture = new Texture2D(Screen.width, Screen.height); 
             texture.LoadImage(bytes);
+            Destroy(texture);
             // The shared text uses the stored best score, which ActivateDeathPanel has already
             // updated for a record run.
             int score = SaveHandler.Instance.GetInt("MaxScore");

@@ -103,6 +103,8 @@ namespace Assets.Scripts.Objects.Players
                 _dead = true;
                 _isJumping = false;
                 _stopTime = 1;
+                // A jump may have frozen the clip at a stop point.
+                animator.speed = 1;
             }
         }
 

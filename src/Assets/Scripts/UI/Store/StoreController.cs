@@ -93,6 +93,7 @@ namespace Assets.Scripts.UI.Store
             {
                 costOfAvatar.text = avatarData.price.ToString();
                 forbiddenPanel.SetActive(true);
+                buyButton.SetActive(true);
             }
 
             // The label is 1-based: index 0 shows "1", matching the total shown in maxIndexText.

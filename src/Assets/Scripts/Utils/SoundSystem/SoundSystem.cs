@@ -37,7 +37,7 @@ namespace Assets.Scripts.Utils.SoundSystem
             
             for (int i = 0; i < length; i++)
             {
-                var isOn = SaveHandler.Instance.GetInt("soundTypeState" + length, 1) == 1;
+                var isOn = SaveHandler.Instance.GetInt("soundTypeState" + i, 1) == 1;
                 m_soundStates.Add(isOn);
             }
 
@@ -87,6 +87,7 @@ namespace Assets.Scripts.Utils.SoundSystem
                             var temp = m_sounds[i][j].gameObject;
                             m_sounds[i].Remove(m_sounds[i][j]);
                             m_soundPool.ReturnToPool(temp);
+                            j--;
                         }
                     }
                 }

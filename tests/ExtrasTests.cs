@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 13 to 19: rate us, share, the leaderboard, the FPS overlay, saves and the small parts.
+    /// Rate us, share, the leaderboard, the FPS overlay, saves and the small parts.
     /// </summary>
     public class ExtrasTests : GameTest
     {

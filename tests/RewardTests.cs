@@ -15,7 +15,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 6 to 10: the results panel's rewards and play again, then the rules they rest on.
+    /// The results panel's rewards and play again, then the rules they rest on.
     /// </summary>
     public class RewardTests : GameTest
     {

@@ -14,8 +14,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 1 to 5 typed into the example, then the rules they rest on. With seed 1 holds of 0.6
-    /// and 0.8 seconds land the first two jumps.
+    /// The menu and the run typed into the example, then the rules they rest on. With seed 1,
+    /// holds of 0.6 and 0.8 seconds land the first two jumps.
     /// </summary>
     public class RunTests : GameTest
     {

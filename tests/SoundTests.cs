@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job 16: AudioManager and SoundSystem, which live on from scene to scene, then their rules.
+    /// AudioManager and SoundSystem, which live on from scene to scene, then their rules.
     /// </summary>
     public class SoundTests : GameTest
     {

@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job 11, the store, typed into the example; job 12, the swipe platform, with the test as its
+    /// The store typed into the example; the swipe platform, with the test as its
     /// caller; then the rules they rest on.
     /// </summary>
     public class StoreTests : GameTest

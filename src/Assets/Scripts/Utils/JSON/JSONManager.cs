@@ -17,19 +17,14 @@ namespace Assets.Scripts.Utils.JSON
             // neither exists.
             if (jsonString != String.Empty)
             {
-                var data = JsonUtility.FromJson<T>(jsonString);
-
-                return data;
+                return JsonUtility.FromJson<T>(jsonString);
             }
 
             var jsonAsset = Resources.Load<TextAsset>(filename);
 
             if (jsonAsset != null)
             {
-                jsonString = jsonAsset.text;
-                var data = JsonUtility.FromJson<T>(jsonString);
-
-                return data;
+                return JsonUtility.FromJson<T>(jsonAsset.text);
             }
 
             throw new Exception("error file not found: " + filename);
@@ -38,30 +33,30 @@ namespace Assets.Scripts.Utils.JSON
         public static List<T> LoadObjectsData<T>(string filename)
         {
             string jsonString = SaveHandler.Instance.GetString(filename, "");
-            var responsedList = new List<T>();
             var assetList = new List<T>();
+            var savedList = new List<T>();
 
             if (jsonString != String.Empty)
             {
-                assetList = new List<T>(JsonUtility.FromJson<LoadedData<T>>(jsonString).items);
+                savedList = new List<T>(JsonUtility.FromJson<LoadedData<T>>(jsonString).items);
             }
 
             var jsonAsset = Resources.Load<TextAsset>(filename);
 
             if (jsonAsset != null)
             {
-                responsedList = new List<T>(JsonUtility.FromJson<LoadedData<T>>(jsonAsset.text).items);
+                assetList = new List<T>(JsonUtility.FromJson<LoadedData<T>>(jsonAsset.text).items);
             }
 
             // Uses whichever list is longer, so new entries added to the bundled asset win over a
             // shorter save. On a tie the save wins, and if neither exists the result is empty.
-            if(responsedList.Count > assetList.Count)
+            if(assetList.Count > savedList.Count)
             {
-                return responsedList;
+                return assetList;
             }
             else
             {
-                return assetList;
+                return savedList;
             }
         }
 

@@ -27,9 +27,8 @@ public class AdMob : Singleton<AdMob>, IRewardedVideoAdListener
 
     void Start()
     {
-        var appKey = androidAppKey;
         Appodeal.disableLocationPermissionCheck();
-        Appodeal.initialize(appKey, Appodeal.REWARDED_VIDEO);
+        Appodeal.initialize(androidAppKey, Appodeal.REWARDED_VIDEO);
         Appodeal.setRewardedVideoCallbacks(this);
     }
 

@@ -75,8 +75,7 @@ namespace Assets.Scripts.UI
             AudioManager.Instance.PlayCharacterOpenSound();
 
             // Fixed spawn point for the reveal in front of the lootbox view.
-            var xPosition = 20.5f;
-            Vector3 startPosition = new Vector3(xPosition, 0.65f, 0);
+            Vector3 startPosition = new Vector3(20.5f, 0.65f, 0);
    
             var bonusAvatar = Instantiate(m_avatarsManager.GetAvatarsPairByIndex(randomAvatar).First,
                 startPosition, Quaternion.Euler(0,90,0));

@@ -112,8 +112,7 @@ namespace Assets.Scripts.Objects.Players
         {
             if (voices.Length > 0)
             {
-                var indx = Random.Range(0, voices.Length);
-                return voices[indx];
+                return voices[Random.Range(0, voices.Length)];
             }
             // An empty voices array returns a default SoundInfo instead of indexing out of range.
             return new SoundInfo();

@@ -148,7 +148,7 @@ namespace Assets.Scripts.Objects.Water
             _textureOffset.x += (Time.deltaTime * _streamSpeedDirection.x);
             _textureOffset.y += (Time.deltaTime * _streamSpeedDirection.y);
             // Each frame, .material makes or reuses a per-renderer material instance.
-            _meshRender.material.mainTextureOffset = new Vector2(_textureOffset.x, _textureOffset.y);
+            _meshRender.material.mainTextureOffset = _textureOffset;
             if (_textureOffset.x > 1f)
             {
 

@@ -35,21 +35,20 @@ namespace Assets.Scripts.Objects.FieldObjects.Blocks
         /// </summary>
         protected void ChangeSize(float scale, bool isBottom = false)
         {
-            var transform1 = transform;
-            var localScale = transform1.localScale;
+            var localScale = transform.localScale;
             float diff = 0;
             if (isBottom)
                 scale -= _grasHeight;
             
             if (!isBottom)
             {
-                transform1.localScale = new Vector3(localScale.x, scale, localScale.z);
+                transform.localScale = new Vector3(localScale.x, scale, localScale.z);
             }
             else
             {
-                transform1.localScale = new Vector3(localScale.x, _maxSize, localScale.z);
+                transform.localScale = new Vector3(localScale.x, _maxSize, localScale.z);
                 diff = scale - _maxSize;
-                transform1.localPosition = new Vector3(0, diff, 0);
+                transform.localPosition = new Vector3(0, diff, 0);
             }
 
             if (colTrigger != null)

@@ -33,9 +33,8 @@ namespace Assets.Scripts.UI.Store.MovingPlatform
 
         private void InitObjects(List<AvatarsPair> objs)
         {
-            var transform1 = transform;
-            var transformPosition = transform1.position;
-            var localScale = transform1.lossyScale;
+            var transformPosition = transform.position;
+            var localScale = transform.lossyScale;
             float width = localScale.x;
             // Slot 0 starts half a spacing in from the strip's left edge, based on the width set
             // by SetSize.

@@ -54,7 +54,7 @@ namespace Assets.Scripts.Objects.FieldObjects
             var topBlockHeight = nextBottomBlockHeight + minDistanceBetweenBlocks;
             var position = bottomBlock.transform.position;
             TopBlockHeight = topBlockHeight;
-            topBlock.transform.position = new Vector3(position.x, 0 + topBlockHeight,
+            topBlock.transform.position = new Vector3(position.x, topBlockHeight,
                 position.z);
             topBlock.Initialize(Random.Range(4, 8));
         }

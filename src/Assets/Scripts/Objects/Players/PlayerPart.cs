@@ -168,7 +168,6 @@ namespace Assets.Scripts.Objects.Players
 
         protected virtual void MoveHorizontal(float modifier = 1)
         {
-            modifier *= 1;
             if(distance <= 0)
             {
                 return;
@@ -314,7 +313,7 @@ namespace Assets.Scripts.Objects.Players
             }
             if (isNeedToReverseMove)
             {
-                _fallSpeed += Time.deltaTime * 2;
+                _fallSpeed += Time.deltaTime * _fallSpeedAdd;
                 // Descent speed goes from near 0 up to the full vertical speed over about half a
                 // second.
                 _fallSpeed = Mathf.Clamp01(_fallSpeed);
@@ -323,7 +322,7 @@ namespace Assets.Scripts.Objects.Players
             }
             AnimateJump();
 
-            verticalSpeed /= 1f + modifier * 1f;
+            verticalSpeed /= 1f + modifier;
             transform.position = new Vector3(transform.position.x, transform.position.y + verticalSpeed * Time.deltaTime, transform.position.z);
         }
     }

@@ -154,7 +154,7 @@ namespace Assets.Scripts.UI.Store
                 }
                 else
                 {
-                    scrollView.horizontalNormalizedPosition = (float)CurrIndex / _maxIndex;
+                    scrollView.horizontalNormalizedPosition = dest;
                     _needToTuning = false;
                 }
             }

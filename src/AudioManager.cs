@@ -91,11 +91,11 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void ChangeSoundState()
     {
-        bool _soundState = SaveHandler.Instance.GetInt("sound", 1) == 1;
-        bool _musicState = SaveHandler.Instance.GetInt("music", 1) == 1;
+        bool soundState = SaveHandler.Instance.GetInt("sound", 1) == 1;
+        bool musicState = SaveHandler.Instance.GetInt("music", 1) == 1;
 
-        _soundGroup.audioMixer.SetFloat("sound", _soundState ? 0 : -80);
-        _musicGroup.audioMixer.SetFloat("music", _musicState ? 0 : -80);
+        _soundGroup.audioMixer.SetFloat("sound", soundState ? 0 : -80);
+        _musicGroup.audioMixer.SetFloat("music", musicState ? 0 : -80);
     }
 
     public AudioSource PlaySound(SoundInfo info)

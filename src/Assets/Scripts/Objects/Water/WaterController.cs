@@ -42,14 +42,14 @@ namespace Assets.Scripts.Objects.Water
         private float _floodSpeed;
 
         private List<PlayerPart> _parts;
-        private PlayerController _characterController;
+        private PlayerController _playerController;
         private float _startYPos;
         private bool _waterStart;
 
         private void Awake()
         {
             _startYPos = transform.position.y;
-            _characterController = FindObjectOfType<PlayerController>();
+            _playerController = FindObjectOfType<PlayerController>();
             _floodSpeed = _floodNormalSpeed;
             _timer = _initialFloodingTime;
             _initScale = transform.localScale;
@@ -112,14 +112,14 @@ namespace Assets.Scripts.Objects.Water
             float dist = _fallBehindDistance;
             if (_parts == null)
             {
-                _parts = _characterController.PlayerParts;
+                _parts = _playerController.PlayerParts;
             }
             foreach (var item in _parts)
             {
-                float tmp = item.transform.position.y - height;
-                if(tmp<dist)
+                float partDistance = item.transform.position.y - height;
+                if(partDistance<dist)
                 {
-                    dist = tmp;
+                    dist = partDistance;
                 }
             }
             return dist;
@@ -129,7 +129,7 @@ namespace Assets.Scripts.Objects.Water
         {
             if (_parts == null)
             {
-                _parts = _characterController.PlayerParts;
+                _parts = _playerController.PlayerParts;
             }
             foreach (var item in _parts)
             {

@@ -32,7 +32,6 @@ namespace Assets.Scripts.Utils.InputSystem
         private bool m_isSwipeEnded;
 
         public bool NeedToDetectMoves { get; set; }
-        Vector2 IInputSystem.CurrDirection => m_directionByType[m_direction];
         public Vector2 CurrDirection => m_directionByType[m_direction];
         public float LastVectorLength => m_lastSwipeLength;
 
